@@ -58,12 +58,12 @@ public class ForLoop : Command
     }
 
     /// <summary>
-    /// Returns the next leaf command, or null once numLoops passes are done. An empty body with
-    /// numLoops above zero throws on indexing.
+    /// Returns the next leaf command, or null once numLoops passes are done or when the body is
+    /// empty.
     /// </summary>
     public Command Next()
     {
-        if (currentLoop >= numLoops) return null;
+        if (currentLoop >= numLoops || listCommands.Count == 0) return null;
 
         Command next = listCommands[currentCommand];
         if (next.type != Command.Type.ForLoop)
@@ -73,11 +73,12 @@ public class ForLoop : Command
         }
         else
         {
-            // A nested loop that still has passes left yields its own next leaf; a finished one is
+            // A nested loop that still has a leaf left yields it; once it gives null it is
             // skipped past and stepping recurses.
             ForLoop next_ForLoop = (ForLoop)next;
-            if (next_ForLoop.currentLoop < next_ForLoop.numLoops)
-                return next_ForLoop.Next();
+            Command leaf = next_ForLoop.Next();
+            if (leaf != null)
+                return leaf;
             else
             {
                 Add();
