@@ -12,7 +12,7 @@ namespace UnityEngine
 
         // Like Unity, a destroyed object compares equal to null.
         static bool Alive(Object o) => o is not null && !(o is Component c ? c.gameObject : o).destroyed;
-        public static bool operator ==(Object a, Object b) => Alive(a) && Alive(b) ? ReferenceEquals(a, b) : Alive(a) == Alive(b);
+        public static bool operator ==(Object a, Object b) => ReferenceEquals(Alive(a) ? a : null, Alive(b) ? b : null);
         public static bool operator !=(Object a, Object b) => !(a == b);
         public override bool Equals(object other) => ReferenceEquals(this, other);
         public override int GetHashCode() => base.GetHashCode();
@@ -75,6 +75,7 @@ namespace UnityEngine
             }
             return default;
         }
+
         public static GameObject Find(string name) => Engine.objects.FirstOrDefault(o => o.name == name && o.activeInHierarchy);
 
         public T AddComponent<T>() where T : Component, new()
