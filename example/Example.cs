@@ -1,6 +1,7 @@
 // Plays the engine's part: builds the scene and the prefabs in code (blank art: only the objects and
 // components the scripts look up), then feeds the mouse from a file, one frame a line.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -40,7 +41,7 @@ public static class Example
     // The chain from BaseBlock to EndBlock: each block's name and x, a loop's count, a head's bond width.
     public static string Chain()
     {
-        var parts = new System.Collections.Generic.List<string>();
+        var parts = new List<string>();
         for (var o = GameObject.Find("BaseBlock"); o != null; o = o.GetComponent<Block>().next)
         {
             var block = o.GetComponent<Block>();

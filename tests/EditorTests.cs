@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -85,7 +86,7 @@ public class EditorTests
         Drag(2, -3, 2, 0);
         Drag(4, -3, x, 0);
         Assert.Equal(chain, Example.Chain());
-        var names = new System.Collections.Generic.List<string>();
+        var names = new List<string>();
         for (var o = GameObject.Find("EndBlock"); o != null; o = o.GetComponent<Block>().previous) names.Insert(0, o.name);
         Assert.Equal(chain.Split(" | ").Select(part => part.Split(' ')[0]), names);
     }
