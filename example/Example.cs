@@ -23,8 +23,11 @@ public static class Example
         {
             var word = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
             Mouse(word[0], float.Parse(word[1], CultureInfo.InvariantCulture), float.Parse(word[2], CultureInfo.InvariantCulture));
-            var marker = GameObject.Find("Marker");
-            if (word[0] == "move") Console.WriteLine($"{line}: " + (marker is null ? "marker hidden" : $"marker at {marker.transform.position}"));
+            if (word[0] == "move")
+            {
+                var marker = GameObject.Find("Marker");
+                Console.WriteLine($"{line}: " + (marker is null ? "marker hidden" : $"marker at {marker.transform.position}"));
+            }
             if (word[0] == "up") Console.WriteLine($"{line}: {Chain()}; {Engine.objects.Count()} objects");
         }
         Engine.Step(Frame);
