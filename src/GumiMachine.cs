@@ -75,8 +75,7 @@ public class ForLoop : Command
         {
             // A nested loop that still has a leaf left yields it; once it gives null it is
             // skipped past and stepping recurses.
-            ForLoop next_ForLoop = (ForLoop)next;
-            Command leaf = next_ForLoop.Next();
+            Command leaf = ((ForLoop)next).Next();
             if (leaf != null)
                 return leaf;
             else
