@@ -68,7 +68,7 @@ public class ForLoop : Command
         Command next = listCommands[currentCommand];
         if (next.type != Command.Type.ForLoop)
         {
-            Add();
+            Advance();
             return next;
         }
         else
@@ -80,7 +80,7 @@ public class ForLoop : Command
                 return leaf;
             else
             {
-                Add();
+                Advance();
                 return Next();
             }
         }
@@ -90,7 +90,7 @@ public class ForLoop : Command
     /// Moves to the next body entry; wrapping past the end counts one pass and resets nested loops
     /// for the next pass.
     /// </summary>
-    private void Add()
+    private void Advance()
     {
         currentCommand++;
         if (currentCommand >= listCommands.Count)
